@@ -1,0 +1,7 @@
+namespace lansaLor
+{
+    public enum GameState
+    {
+        Playing, Completed, Failed
+    }
+}
