@@ -27,12 +27,12 @@ class Program
         Console.WriteLine("-- the walker patrols; the guard stands");
         Play(12);
         Console.WriteLine("-- the player shoots the walker; an alarm alerts the guard");
-        walker.ApplyDamage(25, new Vector3(1, 0, 0), "arm");
+        walker.ApplyDamage(25, Vector3.zero, "arm");
         guard.setAlert();
         Play(7);
         Console.WriteLine("-- the player kills both");
-        walker.ApplyDamage(100, new Vector3(1, 0, 0), "head");
-        guard.ApplyDamage(100, new Vector3(1, 0, 0), "head");
+        walker.ApplyDamage(100, Vector3.zero, "head");
+        guard.ApplyDamage(100, Vector3.zero, "head");
         Play(2);
 
         Console.WriteLine("terrorists killed: " + gameManager.terroristKills);
@@ -48,15 +48,13 @@ class Program
             if (frame % 60 == 59)
             {
                 seconds++;
-                Console.WriteLine($"{seconds,3}s  " + Describe(walker) + "  " + Describe(guard) + $"  player hit points {player.hitPoints}");
+                Console.WriteLine($"{seconds,3}s  {Describe(walker)}  {Describe(guard)}  player hit points {player.hitPoints}");
             }
         }
     }
 
     static string Describe(TerroristAI terrorist)
     {
-        if (!terrorist)
-            return terrorist.name + " gone";
-        return $"{terrorist.name} at {terrorist.transform.position} alerted {terrorist.getAlert()} health {terrorist.Health}";
+        return terrorist ? $"{terrorist.name} at {terrorist.transform.position} alerted {terrorist.getAlert()} health {terrorist.Health}" : terrorist.name + " gone";
     }
 }

@@ -50,7 +50,7 @@ public static class SceneBuilder
         ai.zombiAnimation = terrorist.AddComponent<Animation>();
         ai.model = Child(terrorist, name + " model", position);
         ai.muzzle = Child(ai.model, name + " muzzle", position + new Vector3(0, 1, 0));
-        ai.hearthBar = Child(terrorist, name + " health bar", position).AddComponent<Image>();
+        ai.hearthBar = terrorist.AddComponent<Image>();
         ai.BulletEffect = new GameObject("Bullet");
         ai.wayPoints = wayPoints;
         ai._StartBehave = startBehave;

@@ -1,5 +1,4 @@
-// Replacement for the FPS player asset's FPSPlayer, which cannot be had here: only the hit points
-// that the terrorists' fire lowers.
+// Replacement for the FPS player asset's FPSPlayer: only the hit points that the terrorists lower.
 using UnityEngine;
 
 public class FPSPlayer : MonoBehaviour

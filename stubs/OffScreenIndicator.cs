@@ -1,5 +1,4 @@
-// Replacement for the Greyman OffScreenIndicator asset, which cannot be had here: it keeps the set of
-// tracked targets; drawing their arrows is the renderer's and is not done.
+// Replacement for the Greyman OffScreenIndicator asset: the tracked targets; no arrows are drawn.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine's navigation (UnityEngine.AI), which cannot run here: agents on flat
-// ground move straight to their destination, with only the members the game's scripts call.
+// Stand-in for the Unity engine's navigation (UnityEngine.AI): agents move straight on flat ground.
 namespace UnityEngine.AI
 {
     public class NavMeshAgent : Component

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine's UI (UnityEngine.UI), which cannot run here: only the Image fill
-// that the game's scripts set.
+// Stand-in for the Unity engine's UI (UnityEngine.UI): only the Image fill the scripts set.
 namespace UnityEngine.UI
 {
     public class Image : Component

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine), which cannot run here: a plain scene of objects and
-// components, played frame by frame by Engine.PlayFrame, with only the members the game's scripts call.
+// Stand-in for the Unity engine (UnityEngine): only the members the scripts call; Engine plays frames.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,8 +9,8 @@ namespace UnityEngine
     public static class Engine
     {
         public static readonly List<GameObject> scene = new List<GameObject>();
-        static readonly List<(GameObject target, float time)> destroys = new List<(GameObject, float)>();
-        static float now = 0;
+        internal static readonly List<(GameObject target, float time)> destroys = new List<(GameObject, float)>();
+        internal static float now = 0;
 
         public static void PlayFrame(float deltaTime)
         {
@@ -39,11 +38,6 @@ namespace UnityEngine
             scene.ToList().ForEach(obj => obj.Kill());
             destroys.Clear();
         }
-
-        internal static void Destroy(GameObject target, float delay)
-        {
-            destroys.Add((target, now + delay));
-        }
     }
 
     public class Object
@@ -63,7 +57,7 @@ namespace UnityEngine
 
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
-            GameObject copy = new GameObject(original.name + "(Clone)") { tag = original.tag };
+            GameObject copy = new GameObject(original.name + "(Clone)");
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             return copy;
@@ -71,7 +65,7 @@ namespace UnityEngine
 
         public static void Destroy(GameObject obj, float t = 0)
         {
-            Engine.Destroy(obj, t);
+            Engine.destroys.Add((obj, Engine.now + t));
         }
     }
 
@@ -199,17 +193,11 @@ namespace UnityEngine
             return (a - b).magnitude;
         }
 
-        internal static float Dot(Vector3 a, Vector3 b)
-        {
-            return a.x * b.x + a.y * b.y + a.z * b.z;
-        }
-
         public override bool Equals(object other) { return other is Vector3 v && this == v; }
         public override int GetHashCode() { return HashCode.Combine(x, y, z); }
         public override string ToString() { return $"({x:F1}, {y:F1}, {z:F1})"; }
     }
 
-    // Holds only the facing, which is all the scripts turn.
     public struct Quaternion
     {
         internal Vector3 forward;
@@ -312,7 +300,8 @@ namespace UnityEngine
             foreach (SphereCollider sphere in Engine.scene.SelectMany(obj => obj.components).OfType<SphereCollider>())
             {
                 Vector3 toCenter = sphere.transform.position - origin;
-                float along = Vector3.Dot(toCenter, direction.normalized);
+                Vector3 unit = direction.normalized;
+                float along = toCenter.x * unit.x + toCenter.y * unit.y + toCenter.z * unit.z;
                 float apart = toCenter.magnitude * toCenter.magnitude - along * along;
                 if (toCenter.magnitude <= sphere.radius || along < 0 || apart > sphere.radius * sphere.radius)
                     continue;
@@ -351,7 +340,6 @@ namespace UnityEngine
         const string defaultState = "Idle";
         string state = defaultState;
         float time = 0;
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public void SetTrigger(string name)
         {
@@ -364,9 +352,9 @@ namespace UnityEngine
             time = 0;
         }
 
+        // Blending the states by their parameters is the renderer's, not done here.
         public void SetFloat(string name, float value)
         {
-            floats[name] = value;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
