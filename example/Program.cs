@@ -55,6 +55,8 @@ class Program
 
     static string Describe(TerroristAI terrorist)
     {
-        return terrorist ? $"{terrorist.name} at {terrorist.transform.position} alerted {terrorist.getAlert()} health {terrorist.Health}" : terrorist.name + " gone";
+        if (!terrorist)
+            return terrorist.name + " gone";
+        return $"{terrorist.name} at {terrorist.transform.position} alerted {terrorist.getAlert()} health {terrorist.Health}";
     }
 }

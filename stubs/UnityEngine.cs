@@ -12,11 +12,16 @@ namespace UnityEngine
         internal static readonly List<(GameObject target, float time)> destroys = new List<(GameObject, float)>();
         internal static float now = 0;
 
+        internal static List<Component> components
+        {
+            get { return scene.SelectMany(obj => obj.components).ToList(); }
+        }
+
         public static void PlayFrame(float deltaTime)
         {
             Time.deltaTime = deltaTime;
             now += deltaTime;
-            List<Component> components = scene.SelectMany(obj => obj.components).ToList();
+            List<Component> components = Engine.components;
             List<MonoBehaviour> behaviours = components.OfType<MonoBehaviour>().ToList();
             foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started))
             {
@@ -52,7 +57,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return Engine.scene.SelectMany(obj => obj.components).OfType<T>().FirstOrDefault();
+            return Engine.components.OfType<T>().FirstOrDefault();
         }
 
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
@@ -182,20 +187,50 @@ namespace UnityEngine
         internal float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         internal Vector3 normalized { get { return magnitude > 0 ? this * (1 / magnitude) : zero; } }
 
-        public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
-        public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static bool operator ==(Vector3 a, Vector3 b) { return Distance(a, b) < 1e-5f; }
-        public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
+        public static Vector3 operator +(Vector3 a, Vector3 b)
+        {
+            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+        }
+
+        public static Vector3 operator -(Vector3 a, Vector3 b)
+        {
+            return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+        }
+
+        public static Vector3 operator *(Vector3 a, float d)
+        {
+            return new Vector3(a.x * d, a.y * d, a.z * d);
+        }
+
+        public static bool operator ==(Vector3 a, Vector3 b)
+        {
+            return Distance(a, b) < 1e-5f;
+        }
+
+        public static bool operator !=(Vector3 a, Vector3 b)
+        {
+            return !(a == b);
+        }
 
         public static float Distance(Vector3 a, Vector3 b)
         {
             return (a - b).magnitude;
         }
 
-        public override bool Equals(object other) { return other is Vector3 v && this == v; }
-        public override int GetHashCode() { return HashCode.Combine(x, y, z); }
-        public override string ToString() { return $"({x:F1}, {y:F1}, {z:F1})"; }
+        public override bool Equals(object other)
+        {
+            return other is Vector3 v && this == v;
+        }
+
+        public override int GetHashCode()
+        {
+            return HashCode.Combine(x, y, z);
+        }
+
+        public override string ToString()
+        {
+            return $"({x:F1}, {y:F1}, {z:F1})";
+        }
     }
 
     public struct Quaternion
@@ -297,7 +332,7 @@ namespace UnityEngine
         {
             hitInfo = new RaycastHit();
             float nearest = maxDistance;
-            foreach (SphereCollider sphere in Engine.scene.SelectMany(obj => obj.components).OfType<SphereCollider>())
+            foreach (SphereCollider sphere in Engine.components.OfType<SphereCollider>())
             {
                 Vector3 toCenter = sphere.transform.position - origin;
                 Vector3 unit = direction.normalized;

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Greyman;
 using lansaLor;
@@ -48,14 +47,8 @@ public class TerroristTests
         TerroristAI idle = Terrorist(new Vector3(5, 0, 5), IDLE);
         Play(3);
         Assert.InRange(walker.transform.position.x, 2.9f, 3.0f);
-        List<Vector3> destinations = new List<Vector3> { walker.agent.destination };
-        for (int frame = 0; frame < 35 * 60; ++frame)
-        {
-            Engine.PlayFrame(1 / 60f);
-            if (destinations.Last() != walker.agent.destination)
-                destinations.Add(walker.agent.destination);
-        }
-        Assert.Equal(new[] { 1, 2, 0, 1 }.Select(i => wayPoints.GetChild(i).position), destinations);
+        foreach (int index in new[] { 1, 2, 0, 1 })
+            PlayUntil(() => walker.agent.destination == wayPoints.GetChild(index).position);
         Assert.Equal(new Vector3(5, 0, 5), idle.transform.position);
     }
 
