@@ -53,6 +53,15 @@ public class TerroristTests
     }
 
     [Fact]
+    public void RandomWalkerMayHeadForAnyWayPoint()
+    {
+        TerroristAI[] walkers = Enumerable.Range(0, 30).Select(i => Terrorist(Vector3.zero, WALKER)).ToArray();
+        Array.ForEach(walkers, walker => walker.isRandom = true);
+        Play(5.1f);
+        Assert.Contains(walkers, walker => walker.agent.destination == wayPoints.GetChild(2).position);
+    }
+
+    [Fact]
     public void AlertPlaysOneDialogueAndHeadsNearThePlayer()
     {
         FPSPlayer player = SceneBuilder.Player(new Vector3(30, 0, 0));
