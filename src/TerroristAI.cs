@@ -161,7 +161,7 @@ public class TerroristAI : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (CanFire && !CanFreez)
+        if (CanFire && !CanFreez && !isDead)
         {
             Vector3 targetDir = (PlayerTarget.position + new Vector3(0, 0.5f, 0) - muzzle.transform.position);
 

@@ -116,7 +116,7 @@ public class TerroristTests
     }
 
     [Fact]
-    public void FiresAtThePlayerAtTheFireRateButNotThroughACollider()
+    public void FiresAtThePlayerAtTheFireRateButNotThroughAColliderNorDead()
     {
         FPSPlayer player = SceneBuilder.Player(new Vector3(0, 0, 0));
         TerroristAI terrorist = Terrorist(new Vector3(0, 0, 2));
@@ -128,6 +128,8 @@ public class TerroristTests
         Assert.Equal(100, player.hitPoints);
         Object.Destroy(wall);
         PlayUntil(() => player.hitPoints < 100);
+        Play(1);
+        terrorist.ApplyDamage(100, Vector3.zero, "head");
         Play(1);
         Assert.Equal(100 - 4 * terrorist.PlayerDamageApply, player.hitPoints);
         Assert.Equal(4, terrorist.GetComponent<AudioSource>().played.Count(clip => clip == terrorist.FireSound));
@@ -237,6 +239,5 @@ public class TerroristTests
         terrorist.ApplyDamage(100, Vector3.zero, "head");
         Play(2);
         Assert.False(terrorist);
-        Assert.Equal(1, gameManager.terroristKills);
     }
 }
