@@ -16,8 +16,8 @@ class Program
     {
         gameManager = SceneBuilder.Managers();
         player = SceneBuilder.Player(new Vector3(30, 0, 10));
-        Transform wayPoints = SceneBuilder.WayPoints(new Vector3(0, 0, 0), new Vector3(20, 0, 0), new Vector3(20, 0, 20));
-        walker = SceneBuilder.Terrorist("Walker", new Vector3(0, 0, 0), wayPoints,
+        Transform wayPoints = SceneBuilder.WayPoints(Vector3.zero, new Vector3(20, 0, 0), new Vector3(20, 0, 20));
+        walker = SceneBuilder.Terrorist("Walker", Vector3.zero, wayPoints,
             TerroristAI.StartBehave.WALKER, TerroristAI.AlertBehave.FOLLOWER);
         walker.StayTime = 2;
         guard = SceneBuilder.Terrorist("Guard", new Vector3(20, 0, 20), wayPoints,

@@ -18,7 +18,7 @@ public class TerroristTests
     {
         Engine.EmptyScene();
         gameManager = SceneBuilder.Managers();
-        wayPoints = SceneBuilder.WayPoints(new Vector3(0, 0, 0), new Vector3(20, 0, 0), new Vector3(20, 0, 20));
+        wayPoints = SceneBuilder.WayPoints(Vector3.zero, new Vector3(20, 0, 0), new Vector3(20, 0, 20));
     }
 
     TerroristAI Terrorist(Vector3 position, TerroristAI.StartBehave startBehave = IDLE, TerroristAI.AlertBehave alertBehave = FOLLOWER)
@@ -42,7 +42,7 @@ public class TerroristTests
     [Fact]
     public void WalkerPatrolsItsWayPointsInOrderAndIdleStandsStill()
     {
-        TerroristAI walker = Terrorist(new Vector3(0, 0, 0), WALKER);
+        TerroristAI walker = Terrorist(Vector3.zero, WALKER);
         walker.StayTime = 1;
         TerroristAI idle = Terrorist(new Vector3(5, 0, 5), IDLE);
         Play(3);
@@ -65,7 +65,7 @@ public class TerroristTests
     public void AlertPlaysOneDialogueAndHeadsNearThePlayer()
     {
         FPSPlayer player = SceneBuilder.Player(new Vector3(30, 0, 0));
-        TerroristAI terrorist = Terrorist(new Vector3(0, 0, 0));
+        TerroristAI terrorist = Terrorist(Vector3.zero);
         Engine.PlayFrame(1 / 60f);
         terrorist.setAlert();
         terrorist.setAlert();
@@ -80,7 +80,7 @@ public class TerroristTests
     public void FollowerRunsAtThePlayerThenStopsAndFiresThenPicksAPointNearHim()
     {
         FPSPlayer player = SceneBuilder.Player(new Vector3(20, 0, 0));
-        TerroristAI terrorist = Terrorist(new Vector3(0, 0, 0));
+        TerroristAI terrorist = Terrorist(Vector3.zero);
         Engine.PlayFrame(1 / 60f);
         terrorist.ApplyDamage(10, Vector3.zero, "arm");
         PlayUntil(() => player.hitPoints < 100);
@@ -100,11 +100,11 @@ public class TerroristTests
     public void WayPointsTerroristFiresAtEachWayPointThenRunsToTheNext()
     {
         FPSPlayer player = SceneBuilder.Player(new Vector3(10, 0, 10));
-        TerroristAI terrorist = Terrorist(new Vector3(0, 0, 0), IDLE, WAYPOINTS);
+        TerroristAI terrorist = Terrorist(Vector3.zero, IDLE, WAYPOINTS);
         Engine.PlayFrame(1 / 60f);
         terrorist.setAlert();
         Play(2.9f);
-        Assert.Equal(new Vector3(0, 0, 0), terrorist.transform.position);
+        Assert.Equal(Vector3.zero, terrorist.transform.position);
         Assert.True(player.hitPoints < 100);
         Play(1.1f);
         Assert.Equal(wayPoints.GetChild(1).position, terrorist.agent.destination);
@@ -118,7 +118,7 @@ public class TerroristTests
     [Fact]
     public void FiresAtThePlayerAtTheFireRateButNotThroughAColliderNorDead()
     {
-        FPSPlayer player = SceneBuilder.Player(new Vector3(0, 0, 0));
+        FPSPlayer player = SceneBuilder.Player(Vector3.zero);
         TerroristAI terrorist = Terrorist(new Vector3(0, 0, 2));
         terrorist.canAlertOther = true;
         GameObject wall = new GameObject("Wall");
@@ -139,7 +139,7 @@ public class TerroristTests
     [Fact]
     public void DamageLowersHealthAndKillsAtZeroOnce()
     {
-        TerroristAI terrorist = Terrorist(new Vector3(0, 0, 0));
+        TerroristAI terrorist = Terrorist(Vector3.zero);
         Engine.PlayFrame(1 / 60f);
         terrorist.ApplyDamage(40, Vector3.zero, "arm");
         Assert.Equal(60, terrorist.Health);
@@ -161,7 +161,7 @@ public class TerroristTests
     public void FreezeHaltsTheAgentAndTheFiringUntilReleased()
     {
         FPSPlayer player = SceneBuilder.Player(new Vector3(20, 0, 0));
-        TerroristAI terrorist = Terrorist(new Vector3(0, 0, 0));
+        TerroristAI terrorist = Terrorist(Vector3.zero);
         terrorist.canAlertOther = true;
         Play(1);
         terrorist.setFreez(true);
@@ -182,7 +182,7 @@ public class TerroristTests
     [InlineData(GameState.Failed)]
     public void GameOverStopsEveryTerroristInItsPlace(GameState state)
     {
-        FPSPlayer player = SceneBuilder.Player(new Vector3(0, 0, 0));
+        FPSPlayer player = SceneBuilder.Player(Vector3.zero);
         TerroristAI shooter = Terrorist(new Vector3(0, 0, 2));
         TerroristAI runner = Terrorist(new Vector3(30, 0, 0));
         shooter.canAlertOther = runner.canAlertOther = true;
@@ -202,7 +202,7 @@ public class TerroristTests
     public void IndicatorTracksTheTerroristFromStartUntilDeath()
     {
         OffScreenIndicator indicator = Object.FindObjectOfType<OffScreenIndicator>();
-        TerroristAI terrorist = Terrorist(new Vector3(0, 0, 0));
+        TerroristAI terrorist = Terrorist(Vector3.zero);
         Engine.PlayFrame(1 / 60f);
         Assert.Equal(new[] { terrorist.transform }, indicator.targets);
         terrorist.ApplyDamage(100, Vector3.zero, "head");
@@ -212,7 +212,7 @@ public class TerroristTests
     [Fact]
     public void DeadBodyPlaysADeadSoundAndIsGoneAfterDeadTime()
     {
-        TerroristDead body = SceneBuilder.DeadBody(new Vector3(0, 0, 0));
+        TerroristDead body = SceneBuilder.DeadBody(Vector3.zero);
         Play(2.9f);
         Assert.Contains(body.GetComponent<AudioSource>().played.Single(), body.DeadSounds);
         Assert.True(body);
@@ -226,7 +226,7 @@ public class TerroristTests
         Object.Destroy(Object.FindObjectOfType<SoundController>().gameObject);
         Object.Destroy(Object.FindObjectOfType<OffScreenIndicator>().gameObject);
         Engine.PlayFrame(1 / 60f);
-        TerroristAI terrorist = SceneBuilder.Terrorist("Terrorist", new Vector3(0, 0, 0), wayPoints, IDLE, FOLLOWER, false);
+        TerroristAI terrorist = SceneBuilder.Terrorist("Terrorist", Vector3.zero, wayPoints, IDLE, FOLLOWER, false);
         terrorist.canAlertOther = true;
         Play(1);
         Assert.True(terrorist.getAlert());
