@@ -210,9 +210,7 @@ public class TerroristAI : MonoBehaviour
 
         NavMesh.SamplePosition(randomDirection, out hit, radius, 1);
 
-        Vector3 finalPosition = hit.position;
-
-        return finalPosition;
+        return hit.position;
 
     }
 
