@@ -68,7 +68,7 @@ public class TerroristAI : MonoBehaviour
 
     bool CanFire = false;
 
-    RaycastHit OnHit;
+    RaycastHit hitInfo;
 
     public AudioClip FireSound;
     public AudioClip[] AlertDialogues;
@@ -165,9 +165,9 @@ public class TerroristAI : MonoBehaviour
         {
             Vector3 targetDir = (PlayerTarget.position + new Vector3(0, 0.5f, 0) - muzzle.transform.position);
 
-            if (Physics.Raycast(muzzle.transform.position, targetDir, out OnHit, 100f))
+            if (Physics.Raycast(muzzle.transform.position, targetDir, out hitInfo, 100f))
             {
-                if (OnHit.collider.tag == "Player")
+                if (hitInfo.collider.tag == "Player")
                 {
                     Debug.DrawRay(muzzle.transform.position, targetDir, Color.red);
 
