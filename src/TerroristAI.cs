@@ -259,12 +259,12 @@ public class TerroristAI : MonoBehaviour
                 PlayerTarget = FindObjectOfType<FPSPlayer>().gameObject.transform;
                 if (_AlertBehave == AlertBehave.FOLLOWER)
                 {
-                    tempPose = getRandomPoint(5);
-                    agent.SetDestination(tempPose);
+                    randomPoint = getRandomPoint(5);
+                    agent.SetDestination(randomPoint);
 
-                    if (agent.destination != tempPose)
+                    if (agent.destination != randomPoint)
                     {
-                        agent.SetDestination(tempPose);
+                        agent.SetDestination(randomPoint);
                     }
                 }
             }
@@ -280,7 +280,7 @@ public class TerroristAI : MonoBehaviour
         WAYPOINTS, FOLLOWER
     }
 
-    Vector3 tempPose;
+    Vector3 randomPoint;
 
     public bool getAlert()
     {
@@ -427,11 +427,11 @@ public class TerroristAI : MonoBehaviour
                         if (FindObjectOfType<FPSPlayer>())
                         {
                             PlayerTarget = FindObjectOfType<FPSPlayer>().gameObject.transform;
-                            tempPose = getRandomPoint(5);
-                            agent.SetDestination(tempPose);
-                            if (agent.destination != tempPose)
+                            randomPoint = getRandomPoint(5);
+                            agent.SetDestination(randomPoint);
+                            if (agent.destination != randomPoint)
                             {
-                                agent.SetDestination(tempPose);
+                                agent.SetDestination(randomPoint);
                             }
                         }
                     }
@@ -447,11 +447,11 @@ public class TerroristAI : MonoBehaviour
                                     if (shootTimer >= ShootTime)
                                     {
                                         shootTimer = 0;
-                                        tempPose = getRandomPoint(5);
-                                        agent.SetDestination(tempPose);
-                                        if (agent.destination != tempPose)
+                                        randomPoint = getRandomPoint(5);
+                                        agent.SetDestination(randomPoint);
+                                        if (agent.destination != randomPoint)
                                         {
-                                            agent.SetDestination(tempPose);
+                                            agent.SetDestination(randomPoint);
                                         }
                                     }
                                     else
@@ -464,10 +464,10 @@ public class TerroristAI : MonoBehaviour
                                     doRun();
                                     doShoot(false);
 
-                                    if (agent.destination != tempPose)
+                                    if (agent.destination != randomPoint)
                                     {
-                                        tempPose = getRandomPoint(5);
-                                        agent.SetDestination(tempPose);
+                                        randomPoint = getRandomPoint(5);
+                                        agent.SetDestination(randomPoint);
                                     }
                                 }
                             }
