@@ -60,7 +60,7 @@ public class TerroristAI : MonoBehaviour
 
     public float hitForce = 25;
 
-    string hit = string.Empty;
+    string hitTrigger = string.Empty;
 
     public float StateID = 0;
 
@@ -312,9 +312,9 @@ public class TerroristAI : MonoBehaviour
             setAlert();
         }
 
-        hit = "Hitted_" + Random.Range(1, 4);
+        hitTrigger = "Hitted_" + Random.Range(1, 4);
 
-        animator.SetTrigger(hit);
+        animator.SetTrigger(hitTrigger);
     }
     private void OnDead(Vector3 dir)
     {
@@ -353,7 +353,7 @@ public class TerroristAI : MonoBehaviour
 
         if (!isDead)
         {
-            if ((animator.GetCurrentAnimatorStateInfo(0).IsName(hit) &&
+            if ((animator.GetCurrentAnimatorStateInfo(0).IsName(hitTrigger) &&
                    animator.GetCurrentAnimatorStateInfo(0).normalizedTime > 0.9f) || CanFreez)
             {
                 if (agent.speed != 0)
