@@ -31,7 +31,7 @@ namespace UnityEngine
             behaviours.ForEach(b => b.Call("FixedUpdate"));
             behaviours.ForEach(b => b.Call("Update"));
             components.ForEach(c => c.Advance(deltaTime));
-            foreach (var due in destroys.Where(d => d.time <= now).ToList())
+            foreach ((GameObject target, float time) due in destroys.Where(d => d.time <= now).ToList())
             {
                 destroys.Remove(due);
                 due.target.Kill();
